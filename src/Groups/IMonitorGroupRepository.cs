@@ -1,0 +1,8 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Monitor.Groups
+{
+    public interface IMonitorGroupRepository : IRepository<MonitorGroup, Guid>
+    {
+    }
+}
