@@ -41,12 +41,9 @@ namespace Volo.Abp.EntityFrameworkCore
             var entries = ChangeTracker.Entries()
                 .Where(x => x.State is EntityState.Added or EntityState.Modified or EntityState.Deleted)
                 .ToList();
-            foreach (var entry in entries.Where(x => x.State == EntityState.Modified))
+            foreach (var entity in entries.Where(x => x.State == EntityState.Modified).Select(x => x.Entity).OfType<IHasConcurrencyStamp>())
             {
-                if (entry.Entity is IHasConcurrencyStamp entity)
-                {
-                    entity.ConcurrencyStamp = Guid.NewGuid().ToString("N");
-                }
+                entity.ConcurrencyStamp = Guid.NewGuid().ToString("N");
             }
 
             var count = await base.SaveChangesAsync(acceptAllChangesOnSuccess, cancellationToken);
