@@ -58,7 +58,7 @@ namespace Zalvotia.Ics.Monitor.LocalEventHandlers
             {
                 // Failures are only logged, never rethrown, so a missing group or server never
                 // fails the camera change that raised the event.
-                _logger.LogError($"数据同步失败：" + ex.Message);
+                _logger.LogError("数据同步失败：" + ex.Message);
             }
         }
     }

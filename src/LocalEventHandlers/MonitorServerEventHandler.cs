@@ -50,7 +50,7 @@ namespace Zalvotia.Ics.Monitor.LocalEventHandlers
             {
                 // Errors are logged and swallowed, so the server change still goes through even
                 // when the cameras keep a stale name.
-                _logger.LogError($"数据同步失败：" + ex.Message);
+                _logger.LogError("数据同步失败：" + ex.Message);
             }
         }
     }
